@@ -1,0 +1,70 @@
+using Busylight_HTTP_Mac;
+using Foundation;
+using light_automate;
+using System.Runtime.CompilerServices;
+
+namespace Busylight_HTTP_Mac
+{
+	public class Busylight_Color
+	{
+		internal byte red = 0;
+		internal byte green = 0;
+		internal byte blue = 0;
+
+		string status = "";
+
+		public Busylight_Color(byte RedRgbValue, byte GreenRgbValue, byte BlueRgbValue, [CallerMemberNameAttribute]string Status = "")
+		{
+			red = RedRgbValue;
+			green = GreenRgbValue;
+			blue = BlueRgbValue;
+			status = Status;
+
+			var savedconfig = Config.config;
+			if (savedconfig != null) // if no config file, use the default values
+			{
+				// load custom color for selected state
+				var tastomreszek = (NSDictionary)savedconfig["CustomColors"];
+				if (tastomreszek != null)
+				{
+					NSDictionary item = (NSDictionary)tastomreszek[Status];
+					if (item != null)
+					{
+						string redvalue = item["red"].ToString();
+						string greenvalue = item["green"].ToString();
+						string bluevalue = item["blue"].ToString();
+
+						red = byte.Parse(redvalue);
+						green = byte.Parse(greenvalue);
+						blue = byte.Parse(bluevalue);
+					}
+				}
+
+				float brightness = 1.0f;
+				NSObject bl = savedconfig["BRIGHTNESS_LEVEL"];
+				if (bl != null) // load the selected brightness level
+				{
+					string brightenss_level = bl.ToString();
+					switch (brightenss_level)
+					{
+						case "FULL":
+							break;
+						case "NORMAL":
+							brightness = 0.5f;
+							break;
+						case "LOW":
+							brightness = 0.1f;
+							break;
+					}
+				}
+
+				// apply brightness on color channels
+				red = (byte)(red * brightness);
+				green = (byte)(green * brightness);
+				blue = (byte)(blue * brightness);
+
+			}
+		}
+	}
+
+}

@@ -1,0 +1,47 @@
+using System.Runtime.CompilerServices;
+using Busylight_HTTP_Mac;
+using Foundation;
+using light_automate;
+
+namespace Busylight_HTTP_Mac
+{
+	public class Busylight_Volume
+	{
+		internal byte volume = 0;
+
+		public Busylight_Volume(byte defaultvolume)
+		{
+			volume = defaultvolume;
+
+			var savedconfig = (NSDictionary)Config.config;
+			if (savedconfig != null) // if no config file, use the default values
+			{
+				NSObject tavolume = savedconfig["VOLUME"];
+				if (tavolume != null) // load custom volume
+				{
+					string volumeview = tavolume.ToString();
+
+					switch (volumeview)
+					{
+						case "LEVEL_100":
+							volume = 100;
+							break;
+						case "LEVEL_75":
+							volume = 75;
+							break;
+						case "LEVEL_50":
+							volume = 50;
+							break;
+						case "LEVEL_25":
+							volume = 25;
+							break;
+						case "LEVEL_MUTE":
+							volume = 0;
+							break;
+					}
+				}
+			}
+		}
+	}
+
+}

@@ -1,0 +1,16 @@
+namespace Zentadex
+{
+    public enum BusylightCommand
+    {
+        Light,
+        Alert,
+        Jingle,
+        Pulse,
+        Alert2,
+        AlertAndReturn,
+        ColorWithFlash,
+        Blink,
+        AlertSpecificTime,
+        JingleAndColor,
+    };
+}
