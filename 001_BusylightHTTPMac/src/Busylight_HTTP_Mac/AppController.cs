@@ -2,7 +2,6 @@ using System;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using light_automate;
 using BusylightSDK_SwiftBinding;
 
 namespace Busylight_HTTP_Mac

@@ -3,7 +3,6 @@ using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using light_automate;
 using System.Threading;
 using System.Reflection;
 using BusylightSDK_SwiftBinding;

@@ -1,6 +1,5 @@
 using Busylight_HTTP_Mac;
 using Foundation;
-using light_automate;
 using System.Runtime.CompilerServices;
 
 namespace Busylight_HTTP_Mac

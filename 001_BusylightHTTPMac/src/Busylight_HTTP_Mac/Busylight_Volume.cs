@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using Busylight_HTTP_Mac;
 using Foundation;
-using light_automate;
 
 namespace Busylight_HTTP_Mac
 {
