@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 using Busylight_HTTP_Mac;
 using Foundation;
+using Newtonsoft.Json;
 
 namespace Busylight_HTTP_Mac
 {
@@ -20,6 +21,7 @@ namespace Busylight_HTTP_Mac
 
 		private byte internalsound = 0;// default value...in case we don't need the sound selection
 
+		[JsonConstructor]
 		public Busylight_Sound(int soundnumber)
 		{
 			Busylight_Sound_init((byte)soundnumber);

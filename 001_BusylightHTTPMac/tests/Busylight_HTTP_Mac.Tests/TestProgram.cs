@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Net.Sockets;
 using AppKit;
 using Foundation;
+using Newtonsoft.Json;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -67,6 +68,18 @@ namespace Busylight_HTTP_Mac.Tests
 		internal static string Get(string query)
 		{
 			return Client.GetStringAsync("?" + query).Result;
+		}
+
+		/// <summary>POSTs a JSON command whose parameter is the given JSON.</summary>
+		internal static HttpResponseMessage Post(string action, string parameter, string sender = "Tester", HttpClient client = null)
+		{
+			string command = JsonConvert.SerializeObject(new { action, sender, eventtype = "Presence", eventname = "Test " + action, parameter });
+			return (client ?? Client).PostAsync("", new StringContent(command)).Result;
+		}
+
+		internal static string Body(HttpResponseMessage response)
+		{
+			return response.Content.ReadAsStringAsync().Result;
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace Zentadex.BusylightManager
     class BusylightManager
     {
         /// <summary>
-        /// Only set after a command succeeds in the string overload; SynchronizeLight replays it.
+        /// The last JSON command, kept by both overloads; SynchronizeLight replays it.
         /// </summary>
         static string lastcommand;
         /// <summary>
@@ -100,6 +100,7 @@ namespace Zentadex.BusylightManager
 				else if (BusylightConnected == true)
 				{
 					string resultresponse = processCommand(received);
+					lastcommand = JsonConvert.SerializeObject(received);
 					HttpServer.HttpServer.SendResponse(context, resultresponse);
 				}
 				else
@@ -287,12 +288,14 @@ namespace Zentadex.BusylightManager
 			 BusylightDriver.AlertAndReturn(blcolor, sound, volume);
 		}
 
-        /// <summary>
-        /// Only logs; it neither changes the light nor records presence state.
-        /// </summary>
         public static void Alert2(string datasource, string eventtype, string eventname, Busylight_Color blcolor, Busylight_Sound sound, Busylight_Volume volume, byte repeatsteps)
         {
             Logger.WriteLine("BusylightManager.Alert2: datasource: [" + datasource + "] eventtype: [" + eventtype + "] eventname: [" + eventname + "] color: [" + blcolor + "] sound: [" + sound + "] volume: [" + volume + "] repeatsteps: [" + repeatsteps + "]");
+
+			BLProperties.ActualEventType = eventtype;
+			BLProperties.ActualDatasource = datasource;
+			BLProperties.ActualEventName = eventname;
+			BusylightDriver.Alert2(blcolor, sound, volume);
         }
 
         public static void Light(string datasource, string eventtype, string eventname, Busylight_Color blcolor)

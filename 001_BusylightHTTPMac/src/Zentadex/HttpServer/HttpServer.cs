@@ -119,6 +119,7 @@ namespace Zentadex.HttpServer
 						} else
 						{
 							context.Response.StatusCode = 401;
+							SendResponse(context, responseString);
 						}
 					}
 					else if (request.HttpMethod == "OPTIONS")
