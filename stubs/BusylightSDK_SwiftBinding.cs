@@ -19,7 +19,10 @@ namespace BusylightSDK_SwiftBinding
 	public class Busylight : NSObject
 	{
 		public event EventHandler DeviceConnected;
+		// Never raised: nothing unplugs the stand-in light while the program runs.
+#pragma warning disable CS0067
 		public event EventHandler DeviceDisconnected;
+#pragma warning restore CS0067
 
 		// One dictionary per attached light, holding its "name".
 		public NSObject DevicesArray
