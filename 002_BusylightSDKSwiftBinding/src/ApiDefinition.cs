@@ -5,7 +5,7 @@ using ObjCRuntime;
 namespace BusylightSDK_SwiftBinding
 {
 	// @protocol BusylightDelegate @required
-	[Protocol (Name = "_TtP18BusylightSDK_Swift16BusylightDelegate_")]
+	[Protocol (Name = "_TtP18BusylightSDK_Swift17BusylightDelegate_")]
 	[Model]
 	[BaseType (typeof (NSObject))]
 	partial interface BusylightDelegate {
