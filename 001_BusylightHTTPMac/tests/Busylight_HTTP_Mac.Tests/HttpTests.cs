@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using System.Threading;
 using Xunit;
 using Zentadex.HttpServer;
 using static Busylight_HTTP_Mac.Tests.TestProgram;
@@ -88,7 +89,7 @@ namespace Busylight_HTTP_Mac.Tests
 		}
 
 		[Fact]
-		public void OptionsWithAnOriginAnswersTheCorsHeaders()
+		public void OptionsWithAnOriginAnswersTheCorsHeadersAndOtherRequestsAreAnswered()
 		{
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Options, "");
 			request.Headers.Add("Origin", "http://example.test");
@@ -96,6 +97,9 @@ namespace Busylight_HTTP_Mac.Tests
 			Assert.Equal(HttpStatusCode.NoContent, response.StatusCode);
 			Assert.Equal("POST, GET, OPTIONS", response.Headers.GetValues("Access-Control-Allow-Methods").Single());
 			Assert.Equal("http_token", response.Headers.GetValues("Access-Control-Allow-Headers").Single());
+
+			Assert.Equal(HttpStatusCode.OK, Client.SendAsync(new HttpRequestMessage(HttpMethod.Options, "")).Result.StatusCode);
+			Assert.Equal(HttpStatusCode.MethodNotAllowed, Client.SendAsync(new HttpRequestMessage(HttpMethod.Head, "")).Result.StatusCode);
 		}
 
 		[Fact]
@@ -118,6 +122,7 @@ namespace Busylight_HTTP_Mac.Tests
 		public void ReconnectedLightGetsTheLastPostedCommandAgain()
 		{
 			Post("light", "{\"RedRgbValue\":7,\"GreenRgbValue\":8,\"BlueRgbValue\":9}");
+			Post("dance", Red);
 			Get("action=light&green=100");
 			string[] lines = Printed(() => BusylightDriver.busylight.Start());
 			Assert.Contains("Busylight: Light 7 8 9", lines);
@@ -137,6 +142,31 @@ namespace Busylight_HTTP_Mac.Tests
 			{
 				WriteSettings(Home, Port);
 			}
+		}
+
+		[Fact]
+		public void RequestThatFailsAnswersServerError()
+		{
+			WriteSettings(Home, Port, "<key>CustomColors</key><dict><key>ParseColor</key><dict><key>red</key><integer>20</integer></dict></dict>\n");
+			try
+			{
+				Assert.Equal(HttpStatusCode.InternalServerError, Client.GetAsync("?action=light&red=100").Result.StatusCode);
+			}
+			finally
+			{
+				WriteSettings(Home, Port);
+			}
+		}
+
+		[Fact]
+		public void StoppedServerEndsItsListenerAndTheProgramGoesOn()
+		{
+			int port = FreePort();
+			HttpServer server = new HttpServer("http://localhost:" + port + "/");
+			Thread.Sleep(500);
+			server.Stop();
+			Thread.Sleep(500);
+			Assert.ThrowsAny<HttpRequestException>(() => new HttpClient().GetAsync("http://localhost:" + port + "/").GetAwaiter().GetResult());
 		}
 
 		[Fact]

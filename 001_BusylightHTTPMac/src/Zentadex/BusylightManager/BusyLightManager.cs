@@ -59,7 +59,7 @@ namespace Zentadex.BusylightManager
                 Logger.WriteLine("BusylightManager_processPostRequest: Message is [" + read + "]");
                 BusylightHubCommand received = JsonConvert.DeserializeObject<BusylightHubCommand>(read);
                 // Lower-cased so action matching ignores case; a missing action makes this throw,
-                // and the exception is only logged, with no response sent.
+                // and the exception is answered with EXCEPTION_OCURRED.
                 received.action = received.action.ToLower();
 
                 if (received.action == "currentpresence")
@@ -100,7 +100,6 @@ namespace Zentadex.BusylightManager
 				else if (BusylightConnected == true)
 				{
 					string resultresponse = processCommand(received);
-					lastcommand = JsonConvert.SerializeObject(received);
 					HttpServer.HttpServer.SendResponse(context, resultresponse);
 				}
 				else
@@ -114,6 +113,7 @@ namespace Zentadex.BusylightManager
             catch (Exception exep)
             {
                 Logger.WriteLine("BusylightManager_processExternalMessage: Exception" + exep );
+                HttpServer.HttpServer.SendResponse(context, "{ \"response\": \"EXCEPTION_OCURRED\"}");
 			}
         }
 
@@ -128,10 +128,6 @@ namespace Zentadex.BusylightManager
 			{
 				Logger.WriteLine("BusylightManager_ExternalMessageReceived: Action is [" + received.action + "]");
 				Logger.WriteLine("BusylightManager_ExternalMessageReceived: Parameter is [" + received.parameter + "]");
-
-				// Stored before the switch, so an unknown action or a parse failure still replaces
-				// the presence parameter.
-				BLProperties.ActualParameter = received.parameter;
 
 				// Case-sensitive: callers other than the HTTP handler must pass lower-case
 				// actions.
@@ -205,8 +201,13 @@ namespace Zentadex.BusylightManager
 					default:
 						Logger.WriteLine("Pipeserver_MessageReceived: Action is unknown: [" + received.action + "]");
 						jsonResults = "{ \"response\": \"ACTION_UNKNOWN\"}";
-						break;
+						return jsonResults;
 				}
+
+				// Stored after the switch, so an unknown action or a parse failure leaves the
+				// presence parameter and the command to replay as they were.
+				BLProperties.ActualParameter = received.parameter;
+				lastcommand = JsonConvert.SerializeObject(received);
 			}
 			catch (Exception exep)
 			{
@@ -273,9 +274,8 @@ namespace Zentadex.BusylightManager
 			// Integer arithmetic, e.g. 8 seconds gives 10 steps and 3 seconds gives 3.
 			int numbersteps = seconds * 10 / 8;
 
-			// Steps above 255 wrap in the byte cast, e.g. 205 seconds gives 256 steps, which
-			// becomes 0.
-			BusylightDriver.AlertSpecificTime(blcolor, sound, volume, (byte)numbersteps);
+			// Steps above 255 are held at 255, the most one byte carries.
+			BusylightDriver.AlertSpecificTime(blcolor, sound, volume, (byte)Math.Min(numbersteps, 255));
 		}
 
         public static void AlertAndReturn(string datasource, string eventtype, string eventname, Busylight_Color blcolor, Busylight_Sound sound, Busylight_Volume volume)

@@ -150,7 +150,7 @@ namespace Zentadex.HttpServer
 				}
 			}
 
-			if (actions != null && actions[0].ToLower() != "currentpresence")
+			if (actions != null && response == "{\"message\" : \"OK\"}")
 			{
 				lastparameters = parameters;
 				BLProperties.ActualParameter = JsonConvert.SerializeObject(parameters.AllKeys.ToDictionary(k => k, k => lastparameters[k]));
@@ -184,7 +184,10 @@ namespace Zentadex.HttpServer
 			string[] strval = parameters.GetValues(key);
 			if (strval != null)
 			{
-				byte.TryParse(strval[0], out value);
+				if (byte.TryParse(strval[0], out value) == false)
+				{
+					value = defaultvalue;
+				}
 			}
 			return value;
 		}

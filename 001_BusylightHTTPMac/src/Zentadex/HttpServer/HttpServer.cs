@@ -64,8 +64,15 @@ namespace Zentadex.HttpServer
 			Logger.WriteLine("Listener started.");
 			while (IsRunning)
 			{
-				HttpListenerContext context = await listener.GetContextAsync().ConfigureAwait(false);
-				processcontext(context);
+				try
+				{
+					HttpListenerContext context = await listener.GetContextAsync().ConfigureAwait(false);
+					processcontext(context);
+				}
+				catch (Exception) when (IsRunning == false)
+				{
+					// Stop aborts the wait for the next request.
+				}
 			};
 			listener.Close();
 		}
@@ -150,6 +157,15 @@ namespace Zentadex.HttpServer
 
 							SendResponse(context, "{}");
 						}
+						else
+						{
+							context.Response.Close();
+						}
+					}
+					else
+					{
+						context.Response.StatusCode = 405;
+						context.Response.Close();
 					}
 				} else
 				{
@@ -163,6 +179,8 @@ namespace Zentadex.HttpServer
 			{
 				// handle exceptions
 				Logger.WriteLine("Exception: " + exc);
+				context.Response.StatusCode = 500;
+				context.Response.Close();
 			};
 		}
 
