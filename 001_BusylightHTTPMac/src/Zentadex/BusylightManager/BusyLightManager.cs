@@ -19,7 +19,7 @@ namespace Zentadex.BusylightManager
     class BusylightManager
     {
         /// <summary>
-        /// The last JSON command, kept by both overloads; SynchronizeLight replays it.
+        /// The last JSON command that ran, kept by processCommand; SynchronizeLight replays it.
         /// </summary>
         static string lastcommand;
         /// <summary>
