@@ -79,9 +79,9 @@ namespace BusylightSDK_SwiftBinding
 			Send("AlertSpecificTime", red, green, blue, andSound, andVolume, repeatsteps);
 		}
 
-		public void Blink(byte red, byte green, byte blue, byte intime, byte offtime)
+		public void Blink(byte red, byte green, byte blue, byte ontime, byte offtime)
 		{
-			Send("Blink", red, green, blue, intime, offtime);
+			Send("Blink", red, green, blue, ontime, offtime);
 		}
 	}
 }

@@ -47,10 +47,10 @@ namespace BusylightSDK_SwiftBinding
 
 		// Ontime and offtime are bytes, so each is limited to 0–255 units.
 		[Export ("BlinkWithColor:ontime:offtime:")]
-		void Blink (BusylightColor withColor, byte intime, byte offtime);
+		void Blink (BusylightColor withColor, byte ontime, byte offtime);
 
 		[Export ("BlinkWithRed:green:blue:ontime:offtime:")]
-		void Blink (byte red, byte green, byte blue, byte intime, byte offtime);
+		void Blink (byte red, byte green, byte blue, byte ontime, byte offtime);
 
 		[Export ("ColorWithFlashWithColor:andFlashColor:")]
 		void ColorWithFlash (BusylightColor withColor, BusylightColor andFlashColor);

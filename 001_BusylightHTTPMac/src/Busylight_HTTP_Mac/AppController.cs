@@ -15,7 +15,7 @@ namespace Busylight_HTTP_Mac
 		static internal BusylightMain main;
 
 		static AppController me;
-		AboutWindowController tw = null;
+		AboutWindowController aboutWindowController = null;
 		static internal Zentadex.HttpServer.HttpServer httpServer;
 
 		public AppController()
@@ -24,8 +24,8 @@ namespace Busylight_HTTP_Mac
 
 			main = new BusylightMain();
 
-			LoggingConfig config2 = new LoggingConfig();
-			config2.Configure();
+			LoggingConfig loggingConfig = new LoggingConfig();
+			loggingConfig.Configure();
 
 			activity = NSProcessInfo.ProcessInfo.BeginActivity(NSActivityOptions.UserInitiated, "HTTP threads started");
 			httpServer = new Zentadex.HttpServer.HttpServer(BLProperties.http_uri);
@@ -59,15 +59,15 @@ namespace Busylight_HTTP_Mac
 		{
 			if (statusItem == null)
 			{
-				var icon1 = NSImage.ImageNamed("BL-Icon");
-				if (icon1 == null)
+				var icon = NSImage.ImageNamed("BL-Icon");
+				if (icon == null)
 				{
-					icon1 = NSImage.ImageNamed("BLIcon.png");
+					icon = NSImage.ImageNamed("BLIcon.png");
 				}
 
 				statusItem = NSStatusBar.SystemStatusBar.CreateStatusItem(30);
 				statusItem.Menu = MainMenu; ;
-				statusItem.Image = icon1;
+				statusItem.Image = icon;
 				statusItem.HighlightMode = true;
 			} else
 			{
@@ -110,14 +110,14 @@ namespace Busylight_HTTP_Mac
 		[Action("About_Click:")]
 		void About_Click(NSMenuItem sender)
 		{
-			if (tw == null)
+			if (aboutWindowController == null)
 			{
-				tw = new AboutWindowController();
-				tw.Window.Title = "About Busylight HTTP";
-				tw.Window.WillClose += about_Window_WillClose;
+				aboutWindowController = new AboutWindowController();
+				aboutWindowController.Window.Title = "About Busylight HTTP";
+				aboutWindowController.Window.WillClose += about_Window_WillClose;
 			}
 
-			ShowWindow(tw);
+			ShowWindow(aboutWindowController);
 			ShowStatusIcon();
 		}
 

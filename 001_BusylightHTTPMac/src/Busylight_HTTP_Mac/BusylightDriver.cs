@@ -50,13 +50,13 @@ namespace Busylight_HTTP_Mac
 
 		private void Busylight_DeviceConnected(object sender, EventArgs e)
 		{
-			NSDictionary netWorkInterfaces = (NSDictionary)sender;
+			NSDictionary devices = (NSDictionary)sender;
 
-			if (netWorkInterfaces.Count > 0)
+			if (devices.Count > 0)
 			{
-				NSObject netWorkInterfaceKey = netWorkInterfaces.Keys[0];
-				string netWorkInterfaceKeyValue = netWorkInterfaceKey.ToString();
-				Logger.WriteLine("Busylight Device Connected: " + netWorkInterfaceKeyValue);
+				NSObject deviceKey = devices.Keys[0];
+				string deviceName = deviceKey.ToString();
+				Logger.WriteLine("Busylight Device Connected: " + deviceName);
 				onBusylightChanged?.Invoke();
 			}
 		}
@@ -65,8 +65,8 @@ namespace Busylight_HTTP_Mac
 		{
 			get
 			{
-				NSArray netWorkInterfaces = busylight.DevicesArray as NSArray;
-				return netWorkInterfaces.Count > 0;
+				NSArray devices = busylight.DevicesArray as NSArray;
+				return devices.Count > 0;
 			}
 		}
 
@@ -74,8 +74,8 @@ namespace Busylight_HTTP_Mac
 		{
 			Logger.WriteLine("BusylightDriver" + MethodInfo.GetCurrentMethod().Name + " called.");
 
-			Busylight_Color blightcolor = new Busylight_Color(0, 100, 0);
-			busylight.Light(blightcolor.red, blightcolor.green, blightcolor.blue);
+			Busylight_Color blcolor = new Busylight_Color(0, 100, 0);
+			busylight.Light(blcolor.red, blcolor.green, blcolor.blue);
 		}
 
 		internal static void Away()

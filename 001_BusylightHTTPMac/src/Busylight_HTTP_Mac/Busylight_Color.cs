@@ -23,10 +23,10 @@ namespace Busylight_HTTP_Mac
 			if (savedconfig != null) // if no config file, use the default values
 			{
 				// load custom color for selected state
-				var tastomreszek = (NSDictionary)savedconfig["CustomColors"];
-				if (tastomreszek != null)
+				var customcolors = (NSDictionary)savedconfig["CustomColors"];
+				if (customcolors != null)
 				{
-					NSDictionary item = (NSDictionary)tastomreszek[Status];
+					NSDictionary item = (NSDictionary)customcolors[Status];
 					if (item != null)
 					{
 						string redvalue = item["red"].ToString();
@@ -43,8 +43,8 @@ namespace Busylight_HTTP_Mac
 				NSObject bl = savedconfig["BRIGHTNESS_LEVEL"];
 				if (bl != null) // load the selected brightness level
 				{
-					string brightenss_level = bl.ToString();
-					switch (brightenss_level)
+					string brightness_level = bl.ToString();
+					switch (brightness_level)
 					{
 						case "FULL":
 							break;

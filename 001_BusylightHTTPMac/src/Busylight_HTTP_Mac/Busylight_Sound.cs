@@ -38,12 +38,12 @@ namespace Busylight_HTTP_Mac
 			var savedconfig = (NSDictionary)Config.config;
 			if (savedconfig != null) // if no config file, use the default values
 			{
-				NSObject tasoundid = savedconfig["RINGTONE"];
-				if (tasoundid != null) // load custom ringtone
+				NSObject ringtone = savedconfig["RINGTONE"];
+				if (ringtone != null) // load custom ringtone
 				{
-					string soundidsection = tasoundid.ToString();
+					string ringtonename = ringtone.ToString();
 
-					switch (soundidsection)
+					switch (ringtonename)
 					{
 						case "OPEN_OFFICE":
 							sound = 1;

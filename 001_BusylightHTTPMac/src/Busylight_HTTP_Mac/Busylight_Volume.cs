@@ -15,12 +15,12 @@ namespace Busylight_HTTP_Mac
 			var savedconfig = (NSDictionary)Config.config;
 			if (savedconfig != null) // if no config file, use the default values
 			{
-				NSObject tavolume = savedconfig["VOLUME"];
-				if (tavolume != null) // load custom volume
+				NSObject volumesetting = savedconfig["VOLUME"];
+				if (volumesetting != null) // load custom volume
 				{
-					string volumeview = tavolume.ToString();
+					string volumename = volumesetting.ToString();
 
-					switch (volumeview)
+					switch (volumename)
 					{
 						case "LEVEL_100":
 							volume = 100;

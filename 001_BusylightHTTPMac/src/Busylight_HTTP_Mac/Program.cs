@@ -48,13 +48,13 @@ namespace Busylight_HTTP_Mac
         void BusylightDriver_OnBusylightChanged()
         {
             // Every device change triggers a full resync of the light.
-            SynchonizeBusylight(true);
+            SynchronizeBusylight(true);
         }
 
         /// <summary>
         /// The force flag is accepted but not used; every call resynchronises.
         /// </summary>
-        internal void SynchonizeBusylight(bool force = false)
+        internal void SynchronizeBusylight(bool force = false)
         {
             Logger.WriteLine("SynchonizeBusylight");
             Zentadex.BusylightManager.BusylightManager.SynchronizeLight();

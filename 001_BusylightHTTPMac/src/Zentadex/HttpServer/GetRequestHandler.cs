@@ -21,9 +21,9 @@ namespace Zentadex.HttpServer
 			{
 				// check for the access token
 				string[] token = parameters.GetValues("accesstoken");
-				string sheadertoken = Headers.Get("http_token");
+				string headertoken = Headers.Get("http_token");
 				//if header is missing ...
-				if ((token == null) && (sheadertoken == null))
+				if ((token == null) && (headertoken == null))
 				{
 					Logger.WriteLine("http_token not found.");
 					return "Access denied";
@@ -40,7 +40,7 @@ namespace Zentadex.HttpServer
 				}
 				else
 				{
-					if (sheadertoken != BLProperties.http_token)
+					if (headertoken != BLProperties.http_token)
 					{
 						Logger.WriteLine("http_token invalid.");
 						return "Access denied.";
