@@ -66,7 +66,7 @@ namespace Busylight_HTTP_Mac
 				}
 
 				statusItem = NSStatusBar.SystemStatusBar.CreateStatusItem(30);
-				statusItem.Menu = MainMenu; ;
+				statusItem.Menu = MainMenu;
 				statusItem.Image = icon;
 				statusItem.HighlightMode = true;
 			} else

@@ -36,7 +36,7 @@ namespace Busylight_HTTP_Mac
         public static string AssemblyName
         {
             // The name of the running assembly, which may differ from the bundle's display name.
-            get { AssemblyName name = System.Reflection.Assembly.GetExecutingAssembly().GetName(); return name.Name; }
+            get { return Assembly.GetExecutingAssembly().GetName().Name; }
         }
 
         internal static DaldebexSDK busylight = new DaldebexSDK("HTTP");

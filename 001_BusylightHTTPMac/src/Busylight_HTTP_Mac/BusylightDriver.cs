@@ -91,8 +91,7 @@ namespace Busylight_HTTP_Mac
 			Logger.WriteLine("BusylightDriver" + MethodInfo.GetCurrentMethod().Name + " called.");
 
 			Busylight_Color blcolor = new Busylight_Color(100, 0, 0);
-			bool pulseinacall = Config.PulseInACall;
-			if (pulseinacall == true)
+			if (Config.PulseInACall == true)
 			{
 				busylight.Pulse(blcolor.red, blcolor.green, blcolor.blue);
 			}
@@ -134,8 +133,7 @@ namespace Busylight_HTTP_Mac
 			Logger.WriteLine("BusylightDriver" + MethodInfo.GetCurrentMethod().Name + " called.");
 
 			Busylight_Color blcolor = new Busylight_Color(100, 0, 0);
-			bool dndcolorpurple = Config.DNDColorPurple;
-			if (dndcolorpurple == true)
+			if (Config.DNDColorPurple == true)
 			{
 				// Light with purple color
 				blcolor = new Busylight_Color(67, 2, 100);

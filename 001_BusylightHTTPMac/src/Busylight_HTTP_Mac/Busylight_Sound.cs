@@ -35,7 +35,7 @@ namespace Busylight_HTTP_Mac
 		{
 			sound = soundnumber; // the setting file's value overrides the parameter (from http request, or class ctor)
 
-			var savedconfig = (NSDictionary)Config.config;
+			var savedconfig = Config.config;
 			if (savedconfig != null) // if no config file, use the default values
 			{
 				NSObject ringtone = savedconfig["RINGTONE"];

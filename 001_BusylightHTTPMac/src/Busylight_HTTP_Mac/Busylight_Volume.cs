@@ -12,7 +12,7 @@ namespace Busylight_HTTP_Mac
 		{
 			volume = defaultvolume;
 
-			var savedconfig = (NSDictionary)Config.config;
+			var savedconfig = Config.config;
 			if (savedconfig != null) // if no config file, use the default values
 			{
 				NSObject volumesetting = savedconfig["VOLUME"];

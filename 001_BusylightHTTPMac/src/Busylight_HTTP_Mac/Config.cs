@@ -143,7 +143,7 @@ namespace Busylight_HTTP_Mac
         internal static string http_uri
         {
             // Read only here; the address changes only by editing the plist.
-            get { string ret_value = GetStringValue(config, "http_uri"); return ret_value; }
+            get { return GetStringValue(config, "http_uri"); }
         }
 
         internal static int GraphPollSleeptime

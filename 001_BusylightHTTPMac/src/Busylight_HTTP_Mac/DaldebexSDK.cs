@@ -52,7 +52,7 @@ namespace Busylight_HTTP_Mac
                     if (key.ToString() == "name")
                     {
                         productName = value.ToString();
-                    };
+                    }
                 }
 
                 // A device with no "name" key adds an empty string, so the list always has one

@@ -32,7 +32,7 @@ namespace Busylight_HTTP_Mac
         {
             // The handler is attached to a static event before the driver is created, so a change
             // reported while the driver starts is not missed.
-            BusylightDriver.OnBusylightChanged += BusylightDriver_OnBusylightChanged; ;
+            BusylightDriver.OnBusylightChanged += BusylightDriver_OnBusylightChanged;
             bldriver = new BusylightDriver();
         }
 

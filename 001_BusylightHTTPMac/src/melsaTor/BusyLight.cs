@@ -11,15 +11,13 @@ namespace melsaTor
     {
         internal static Tuple<int, int, int> ConvertFromColorCode(System.Drawing.Color colorcode)
         {
-            Tuple<int, int, int> tuple = new Tuple<int, int, int>(0, 0, 0);
             // Scales each 0-255 channel to 0-99 by integer division, e.g. 255 * 100 / 256 = 99 and
             // 128 * 100 / 256 = 50.
             int r = colorcode.R * 100 / 256;
             int g = colorcode.G * 100 / 256;
             int b = colorcode.B * 100 / 256;
 
-            tuple = new Tuple<int, int, int>(r, g, b);
-            return tuple;
+            return new Tuple<int, int, int>(r, g, b);
         }
 
         /// <summary>
@@ -31,8 +29,7 @@ namespace melsaTor
             byte b_red = Byte.Parse(colorstring.Substring(1, 2), System.Globalization.NumberStyles.HexNumber);
             byte b_green = Byte.Parse(colorstring.Substring(3, 2), System.Globalization.NumberStyles.HexNumber);
             byte b_blue = Byte.Parse(colorstring.Substring(5, 2), System.Globalization.NumberStyles.HexNumber);
-            BusylightColor blresult = new BusylightColor(b_red, b_green, b_blue, false);
-            return blresult;
+            return new BusylightColor(b_red, b_green, b_blue, false);
         }
 
         /// <summary>
@@ -40,8 +37,7 @@ namespace melsaTor
         /// </summary>
         internal static int ConvertFromSoundString(string soundstring)
         {
-            int blresult = 0;
-            return blresult;
+            return 0;
         }
     }
 }

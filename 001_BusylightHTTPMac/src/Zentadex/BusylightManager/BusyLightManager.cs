@@ -275,7 +275,7 @@ namespace Zentadex.BusylightManager
 			int numbersteps = seconds * 10 / 8;
 
 			// Steps above 255 are held at 255, the most one byte carries.
-			BusylightDriver.AlertSpecificTime(blcolor, sound, volume, (byte)Math.Min(numbersteps, 255));
+			BusylightDriver.AlertSpecificTime(blcolor, sound, volume, (byte)Math.Min(numbersteps, byte.MaxValue));
 		}
 
         public static void AlertAndReturn(string datasource, string eventtype, string eventname, Busylight_Color blcolor, Busylight_Sound sound, Busylight_Volume volume)

@@ -73,7 +73,7 @@ namespace Zentadex.HttpServer
 				{
 					// Stop aborts the wait for the next request.
 				}
-			};
+			}
 			listener.Close();
 		}
 
@@ -181,7 +181,7 @@ namespace Zentadex.HttpServer
 				Logger.WriteLine("Exception: " + exc);
 				context.Response.StatusCode = 500;
 				context.Response.Close();
-			};
+			}
 		}
 
 		internal static void SendResponse(HttpListenerContext context, string responsestring)
