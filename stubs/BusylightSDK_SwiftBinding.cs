@@ -1,5 +1,5 @@
 // Stand-in for the classes that Xamarin's binding generator makes, on a Mac, from
-// 002_BusylightSDKSwiftBinding/src over the native BusylightSDK_Swift framework, and for the USB
+// src/BusylightSDK_SwiftBinding over the native BusylightSDK_Swift framework, and for the USB
 // light itself: only the members the program calls. The attached lights are the names in the
 // environment variable BUSYLIGHT_DEVICES, separated by ';' (none when it is unset); each light
 // call prints "Busylight: <call> <byte arguments>" on standard output.
